@@ -1,0 +1,14 @@
+/*
+ * Quits the application when ExitApplication is invoked, for example by a button.
+ */
+using UnityEngine;
+
+public class ExitButtonController : MonoBehaviour {
+
+    public ExitButtonController() {}
+
+    public void ExitApplication() {
+        Application.Quit();
+    }
+	
+}

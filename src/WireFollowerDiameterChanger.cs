@@ -1,0 +1,24 @@
+using UnityEngine;
+
+[RequireComponent(typeof(BoxCollider))]
+public class WireFollowerDiameterChanger : MonoBehaviour {
+
+    public float newDiameter;
+
+    float originalDiameter;
+    WireFollowerManager wireManager;
+
+	void Start () {
+        wireManager = FindObjectOfType<WireFollowerManager>();
+        originalDiameter = wireManager.diameter; }
+
+    void OnTriggerEnter(Collider other)
+    {
+        wireManager.diameter = newDiameter;
+    }
+
+    void OnTriggerExit(Collider other)
+    {
+        wireManager.diameter = originalDiameter;
+    }
+}

@@ -9,14 +9,6 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// A state of transition.
-/// </summary>
-public enum FadeState {
-    fadingIn,
-    fadingOut
-}
-
-/// <summary>
 /// Component that allows for fading in and out of objects.
 /// </summary>
 [RequireComponent(typeof(Renderer))]

@@ -67,7 +67,7 @@ public class WallFade : MonoBehaviour
     private void ShowWall()
     {
         boxCollider.enabled = true;
-        if (fade.FadeState == FadeComponent.STATE_INVISIBLE)
+        if (fade.FadeState == FadeState.fadingOut)
         {
             fade.FadeIn();
             foreach(FadeComponent wallFadeObject in wallObjectFadeComponents)

@@ -38,6 +38,7 @@ public class ColorEdgeDetectionEffect : MonoBehaviour {
 	}
 	
 	private void OnRenderImage(RenderTexture source, RenderTexture destination) {
+		material.SetColor("_Color", _lineColor);
 		Graphics.Blit(source, destination, material);
 	}
 }

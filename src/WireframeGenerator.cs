@@ -653,10 +653,10 @@ public class WireframeGenerator
 		return ret;
 	}
 
-	static List<int[]> GetBadTriangles(ref Mesh _mesh)
+	static List<int[]> GetBadTriangles(ref Mesh _mesh, WIRE_INSIDE _wireInside)
 	{
 		List<int[]> ret = new List<int[]> ();
-		Color[] vmr = _mesh.colors;
+		Color[] vmr = _wireInside == WIRE_INSIDE.Color ? _mesh.colors : Array.ConvertAll(_mesh.tangents, t => (Color)t);
 
 		for (int i = 0; i < _mesh.subMeshCount; i++)
 		{
@@ -783,7 +783,7 @@ public class WireframeGenerator
 	{
 		Mesh ret = GenerateSimpleMetaData (_origMesh, _wireInside);
 
-		List<int[]> badTriangles = GetBadTriangles (ref ret);
+		List<int[]> badTriangles = GetBadTriangles (ref ret, _wireInside);
 		bool bones = ret.boneWeights.Length > 0;
 
 		List<Vector3> vertexList = new List<Vector3> (ret.vertices);
@@ -844,7 +844,8 @@ public class WireframeGenerator
 				}
 				else
 				{
-					colorsList.Add (origColors[id]);
+					if (origColors.Length > 0)
+						colorsList.Add (origColors[id]);
 					tangentsList.Add (vTangent[j%3]);
 				}
 

@@ -7,7 +7,7 @@ using UnityEngine.Events;
 
 public class MatchTarget : MonoBehaviour {
 
-    public UnityEvent onActivated;
+    public UnityEvent onActivated = new UnityEvent();
 
     public void Activate() {
         onActivated.Invoke();

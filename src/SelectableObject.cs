@@ -8,7 +8,7 @@ using UnityEngine.Events;
 public class SelectableObject : MonoBehaviour {
 
     public Transform NavigationTargetWhenSelected;
-    public UnityEvent onSelected;
+    public UnityEvent onSelected = new UnityEvent();
 
     public void OnObjectSelected() {
         onSelected.Invoke();

@@ -115,7 +115,6 @@ public class EffectTests : GameTest
         {
             selectable = Scenes.Box("Lamp", Vector3.zero, Vector3.one, typeof(MeshRenderer), typeof(MaterialSwapper), typeof(SelectableObject)).GetComponent<SelectableObject>();
             selectable.GetComponent<MaterialSwapper>().secondMaterial = second;
-            selectable.onSelected = new UnityEvent();
             selectable.onSelected.AddPersistentListener(selectable.GetComponent<MaterialSwapper>(), "SwapMaterial");
         });
         UnityHost.Frame();

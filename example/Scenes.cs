@@ -164,10 +164,7 @@ public static class Scenes
             background.VisibleValue = 0.6f;
             var menu = UI("MainMenu", root.transform, typeof(Image), typeof(MainMenu)).GetComponent<MainMenu>();
             menu.tag = Constants.MainMenuTag;
-            var rect = menu.GetComponent<RectTransform>();
-            rect.anchorMin = Vector2.zero;
-            rect.anchorMax = Vector2.one;
-            rect.sizeDelta = new Vector2(0, -600);
+            menu.GetComponent<RectTransform>().sizeDelta = new Vector2(0, -600);
             menu.GetComponent<CanvasRenderer>().SetAlpha(0);
             menu.InputBlockerImage = UI("InputBlocker", root.transform, typeof(Image)).GetComponent<Image>();
             menu.MenuButton = menuButton;

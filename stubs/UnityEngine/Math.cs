@@ -73,10 +73,8 @@ public struct Vector3
     public static float Angle(Vector3 a, Vector3 b) { float den = MathF.Sqrt(a.sqrMagnitude * b.sqrMagnitude); return den < 1e-15f ? 0 : MathF.Acos(Mathf.Clamp(Dot(a, b) / den, -1, 1)) * Mathf.Rad2Deg; }
     public static Vector3 Project(Vector3 v, Vector3 n) { float s = n.sqrMagnitude; return s < Mathf.Epsilon ? zero : n * (Dot(v, n) / s); }
     public static Vector3 ProjectOnPlane(Vector3 v, Vector3 n) => v - Project(v, n);
-    public static Vector3 MoveTowards(Vector3 c, Vector3 t, float maxDelta) { Vector3 d = t - c; float s = d.sqrMagnitude; return s == 0 || (maxDelta >= 0 && s <= maxDelta * maxDelta) ? t : c + d / MathF.Sqrt(s) * maxDelta; }
     public static Vector3 Min(Vector3 a, Vector3 b) => new(MathF.Min(a.x, b.x), MathF.Min(a.y, b.y), MathF.Min(a.z, b.z));
     public static Vector3 Max(Vector3 a, Vector3 b) => new(MathF.Max(a.x, b.x), MathF.Max(a.y, b.y), MathF.Max(a.z, b.z));
-    public static Vector3 ClampMagnitude(Vector3 v, float max) { float s = v.sqrMagnitude; return s > max * max ? v / MathF.Sqrt(s) * max : v; }
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new(a.x - b.x, a.y - b.y, a.z - b.z);
     public static Vector3 operator -(Vector3 a) => new(-a.x, -a.y, -a.z);
@@ -176,21 +174,12 @@ public struct Quaternion
     public static Quaternion Inverse(Quaternion q) { float n = Dot(q, q); return n < 1e-20f ? identity : new(-q.x / n, -q.y / n, -q.z / n, q.w / n); }
     public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
     public static float Angle(Quaternion a, Quaternion b) { float d = MathF.Min(MathF.Abs(Dot(a, b)), 1); return d > 1 - 1e-6f ? 0 : MathF.Acos(d) * 2 * Mathf.Rad2Deg; }
-    public static Quaternion Slerp(Quaternion a, Quaternion b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-    public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-    {
-        float d = Dot(a, b); if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-        if (d > 0.9995f) return LerpUnclamped(a, b, t);
-        float th = MathF.Acos(MathF.Min(d, 1)), s = MathF.Sin(th), wa = MathF.Sin((1 - t) * th) / s, wb = MathF.Sin(t * th) / s;
-        return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).normalized;
-    }
     public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
     {
         if (Dot(a, b) < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
         return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
     }
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDeg) { float a = Angle(from, to); return a == 0 ? to : SlerpUnclamped(from, to, MathF.Min(1, maxDeg / a)); }
     [JsonIgnore] public Quaternion normalized => Normalize(this);
     public void Normalize() { this = Normalize(this); }
     public static Quaternion Normalize(Quaternion q) { float m = MathF.Sqrt(Dot(q, q)); return m < 1e-6f ? identity : new(q.x / m, q.y / m, q.z / m, q.w / m); }
@@ -216,8 +205,6 @@ public struct Matrix4x4
 {
     // Column-major field order so that index = row + col * 4 maps onto declaration order.
     public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
-    public Matrix4x4(Vector4 c0, Vector4 c1, Vector4 c2, Vector4 c3)
-    { this = default; SetColumn(0, c0); SetColumn(1, c1); SetColumn(2, c2); SetColumn(3, c3); }
     [UnscopedRef] ref float At(int i) { if ((uint)i > 15) throw new IndexOutOfRangeException("Invalid matrix index!"); return ref Unsafe.Add(ref m00, i); }
     public float this[int index] { get => At(index); set => At(index) = value; }
     public float this[int row, int col] { get => At(row + col * 4); set => At(row + col * 4) = value; }
@@ -226,9 +213,6 @@ public struct Matrix4x4
 
     public Vector4 GetColumn(int c) => new(this[0, c], this[1, c], this[2, c], this[3, c]);
     public Vector4 GetRow(int r) => new(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
-    public void SetColumn(int c, Vector4 v) { this[0, c] = v.x; this[1, c] = v.y; this[2, c] = v.z; this[3, c] = v.w; }
-    public void SetRow(int r, Vector4 v) { this[r, 0] = v.x; this[r, 1] = v.y; this[r, 2] = v.z; this[r, 3] = v.w; }
-    public Vector3 GetPosition() => new(m03, m13, m23);
 
     public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1 };
     public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
@@ -255,9 +239,6 @@ public struct Matrix4x4
         m03 = -(right + left) / (right - left), m13 = -(top + bottom) / (top - bottom), m23 = -(far + near) / (far - near), m33 = 1
     };
 
-    [JsonIgnore]
-    public Matrix4x4 transpose { get { var r = new Matrix4x4(); for (int i = 0; i < 4; i++) for (int j = 0; j < 4; j++) r[i, j] = this[j, i]; return r; } }
-    [JsonIgnore] public float determinant => (float)Invert(this, out _);
     [JsonIgnore] public Matrix4x4 inverse => Invert(this, out var m) == 0 ? zero : m;
     // Gauss-Jordan with partial pivoting in double; returns the determinant (0 when singular).
     static double Invert(Matrix4x4 src, out Matrix4x4 inv)
@@ -309,7 +290,6 @@ public struct Color
     public static Color cyan => new(0, 1, 1, 1);
     public static Color magenta => new(1, 0, 1, 1);
     public static Color grey => new(0.5f, 0.5f, 0.5f, 1);
-    public static Color gray => new(0.5f, 0.5f, 0.5f, 1);
     public static Color clear => new(0, 0, 0, 0);
     public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
     public static Color LerpUnclamped(Color x, Color y, float t) => new(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
@@ -352,32 +332,14 @@ public static class Mathf
     public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
     public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
     public static float Sin(float f) => MathF.Sin(f);
     public static float Cos(float f) => MathF.Cos(f);
     public static float Tan(float f) => MathF.Tan(f);
-    public static float Asin(float f) => MathF.Asin(f);
-    public static float Acos(float f) => MathF.Acos(f);
-    public static float Atan(float f) => MathF.Atan(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Sqrt(float f) => MathF.Sqrt(f);
-    public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Exp(float p) => MathF.Exp(p);
-    public static float Log(float f) => MathF.Log(f);
     public static float Floor(float f) => MathF.Floor(f);
-    public static float Ceil(float f) => MathF.Ceiling(f);
-    public static float Round(float f) => MathF.Round(f);
-    public static int FloorToInt(float f) => (int)MathF.Floor(f);
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-    public static int RoundToInt(float f) => (int)MathF.Round(f);
     public static float Sign(float f) => f >= 0 ? 1 : -1;
-    public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), Epsilon * 8);
     public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0, length);
-    public static float PingPong(float t, float length) { t = Repeat(t, length * 2); return length - Abs(t - length); }
-    public static float MoveTowards(float c, float t, float maxDelta) => Abs(t - c) <= maxDelta ? t : c + Sign(t - c) * maxDelta;
-    public static float DeltaAngle(float c, float t) { float d = Repeat(t - c, 360); return d > 180 ? d - 360 : d; }
-    public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
-    public static float SmoothStep(float from, float to, float t) { t = Clamp01(t); t = -2 * t * t * t + 3 * t * t; return to * t + from * (1 - t); }
 }
 
 [Serializable]
@@ -387,7 +349,6 @@ public struct Rect
     public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
     public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
     public static Rect zero => new(0, 0, 0, 0);
-    public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new(xmin, ymin, xmax - xmin, ymax - ymin);
     [JsonIgnore] public float xMin { get => x; set { float m = xMax; x = value; width = m - x; } }
     [JsonIgnore] public float yMin { get => y; set { float m = yMax; y = value; height = m - y; } }
     [JsonIgnore] public float xMax { get => x + width; set => width = value - x; }
@@ -397,7 +358,6 @@ public struct Rect
     [JsonIgnore] public Vector2 position { get => new(x, y); set { x = value.x; y = value.y; } }
     public bool Contains(Vector2 p) => p.x >= MathF.Min(xMin, xMax) && p.x < MathF.Max(xMin, xMax) && p.y >= MathF.Min(yMin, yMax) && p.y < MathF.Max(yMin, yMax);
     public bool Contains(Vector3 p) => Contains(new Vector2(p.x, p.y));
-    public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
     public static bool operator ==(Rect a, Rect b) => a.Equals(b);
     public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
     public override bool Equals(object p) => p is Rect o && x == o.x && y == o.y && width == o.width && height == o.height;
@@ -432,7 +392,6 @@ public struct Ray
     public Ray(Vector3 origin, Vector3 direction) { m_Origin = origin; m_Direction = direction.normalized; }
     public Vector3 origin { get => m_Origin; set => m_Origin = value; }
     public Vector3 direction { get => m_Direction; set => m_Direction = value.normalized; }
-    public Vector3 GetPoint(float distance) => m_Origin + m_Direction * distance;
     public override string ToString() => $"Origin: {m_Origin}, Dir: {m_Direction}";
 }
 
@@ -480,29 +439,10 @@ public class AnimationCurve
         float s = (time - a.time) / dt, s2 = s * s, s3 = s2 * s;
         return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
     }
-    public int AddKey(float time, float value)
-    {
-        int i = AddKey(new Keyframe(time, value)); if (i < 0) return i;
-        var k = m_Keys; float t = 0;
-        if (i > 0 && i < k.Length - 1) t = (k[i + 1].value - k[i - 1].value) / (k[i + 1].time - k[i - 1].time);
-        k[i].inTangent = k[i].outTangent = t;
-        return i;
-    }
-    public int AddKey(Keyframe key)
-    {
-        foreach (var e in m_Keys) if (e.time == key.time) return -1;
-        var l = new System.Collections.Generic.List<Keyframe>(m_Keys) { key };
-        keys = l.ToArray();
-        return Array.FindIndex(m_Keys, e => e.time == key.time);
-    }
-    public void RemoveKey(int index) { var l = new System.Collections.Generic.List<Keyframe>(m_Keys); l.RemoveAt(index); m_Keys = l.ToArray(); }
     public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
     {
         if (t0 == t1) return new AnimationCurve(new Keyframe(t0, v0));
         float s = (v1 - v0) / (t1 - t0);
         return new AnimationCurve(new Keyframe(t0, v0, s, s), new Keyframe(t1, v1, s, s));
     }
-    public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) =>
-        t0 == t1 ? new AnimationCurve(new Keyframe(t0, v0)) : new AnimationCurve(new Keyframe(t0, v0, 0, 0), new Keyframe(t1, v1, 0, 0));
-    public static AnimationCurve Constant(float t0, float t1, float value) => Linear(t0, value, t1, value);
 }

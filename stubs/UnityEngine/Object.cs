@@ -142,7 +142,6 @@ namespace UnityEngine
         public static GameObject Find(string name) { return UnityHost.LiveObjects().FirstOrDefault(g => g.name == name); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag) { return UnityHost.LiveObjects().FirstOrDefault(g => g.tag == tag); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return UnityHost.LiveObjects().Where(g => g.tag == tag).ToArray(); }
     }
 
     public class Component : Object
@@ -192,7 +191,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (var co in coroutines) if (co.routine == routine) co.done = true; }
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { foreach (var co in coroutines) co.done = true; coroutines.Clear(); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

@@ -74,7 +74,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
     }
 
     public static class Physics
@@ -112,7 +111,6 @@ namespace UnityEngine
 
         public Vector3 velocity { get; private set; }
         public Vector3 destination { get { return target ?? transform.position; } set { SetDestination(value); } }
-        public bool hasPath { get { return target.HasValue; } }
         public float remainingDistance { get { return target.HasValue ? Flat(target.Value - transform.position).magnitude : 0; } }
 
         public bool SetDestination(Vector3 point)

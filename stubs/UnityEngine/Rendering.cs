@@ -28,8 +28,6 @@ namespace UnityEngine
         public static float GetGlobalFloat(string name) { return Global<float>(name); }
         public static Color GetGlobalColor(string name) { return Global<Color>(name); }
         public static Vector4 GetGlobalVector(string name) { return Global<Vector4>(name); }
-        public static Matrix4x4 GetGlobalMatrix(string name) { return Global<Matrix4x4>(name); }
-        public static Texture GetGlobalTexture(string name) { return Global<Texture>(name); }
         public static void EnableKeyword(string keyword) { globalKeywords.Add(keyword); }
         public static void DisableKeyword(string keyword) { globalKeywords.Remove(keyword); }
         public static bool IsKeywordEnabled(string keyword) { return globalKeywords.Contains(keyword); }
@@ -52,12 +50,10 @@ namespace UnityEngine
 
         public int renderQueue { get { return queue < 0 ? 2000 : queue; } set { queue = value; } }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public string[] shaderKeywords { get { return keywords.ToArray(); } }
         public bool HasProperty(string name) { return properties.ContainsKey(name); }
 
         T Get<T>(string name) { return properties.TryGetValue(name, out var v) && v is T t ? t : default(T); }
         public void SetFloat(string name, float value) { properties[name] = value; }
-        public void SetInt(string name, int value) { properties[name] = (float)value; }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public void SetVector(string name, Vector4 value) { properties[name] = value; }
         public void SetMatrix(string name, Matrix4x4 value) { properties[name] = value; }

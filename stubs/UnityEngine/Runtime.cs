@@ -24,7 +24,6 @@ namespace UnityEngine
     {
         public int fingerId;
         public Vector2 position;
-        public Vector2 deltaPosition;
         public TouchPhase phase;
     }
 
@@ -38,9 +37,7 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButtonDown(int button) { return mouseDown.Contains(button); }
-        public static bool GetMouseButton(int button) { return mouseDown.Contains(button); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         internal static void Clear() { mouseDown.Clear(); keysDown.Clear(); touches = new Touch[0]; }
     }
 
@@ -93,8 +90,6 @@ namespace UnityEngine
             return layers;
         }
         public static int NameToLayer(string layerName) { return Layers().Where(p => p.Value == layerName).Select(p => p.Key).DefaultIfEmpty(-1).First(); }
-        public static string LayerToName(int layer) { return Layers().TryGetValue(layer, out var n) ? n : ""; }
-        public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l); }
     }
 
     public static class JsonUtility
@@ -159,7 +154,6 @@ namespace UnityEngine.SceneManagement
         internal Scene(UnityHost.SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
         public string path { get { return data?.path; } }
-        public bool IsValid() { return data != null; }
     }
 
     public static class SceneManager

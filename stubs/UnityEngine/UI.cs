@@ -20,8 +20,6 @@ namespace UnityEngine.Events
 
         // The stand-in's own: a listener as the inspector stores it.
         public void AddPersistentListener(Object target, string methodName) { persistentCalls.Add(new PersistentCall { target = target, methodName = methodName }); }
-        public int GetPersistentEventCount() { return persistentCalls.Count; }
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         protected void InvokeAll(object[] args)
         {
@@ -77,7 +75,6 @@ namespace UnityEngine.UI
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public bool IsInteractable() { return interactable; }
     }
 
     public class Button : Selectable

@@ -27,6 +27,16 @@ public abstract class GameTest
         UnityHost.Frame();
     }
 
+    // The alternate level (first room x < 0, second x > 0, the player at (-5, 0, 0)) with extra
+    // content built into its scene, as the scene file would hold it.
+    protected static void LoadLevelWith(Action extra)
+    {
+        Scenes.Register();
+        UnityHost.RegisterScene(Constants.AlternativeLevelPath, () => { Scenes.BuildLevel(Level.AlternateReality); extra(); });
+        UnityHost.LoadFirstScene(Constants.AlternativeLevelPath);
+        UnityHost.Frame();
+    }
+
     protected static Player ThePlayer { get { return UnityEngine.Object.FindObjectOfType<Player>(); } }
 
     // A left click where the world point shows on the main camera.

@@ -15,15 +15,6 @@ public class PlayerTests : GameTest
         Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + ", got " + actual);
     }
 
-    // The alternate level with extra content built into its scene, as the scene file would hold it.
-    internal static void LoadLevelWith(Action extra)
-    {
-        Scenes.Register();
-        UnityHost.RegisterScene(Constants.AlternativeLevelPath, () => { Scenes.BuildLevel(Level.AlternateReality); extra(); });
-        UnityHost.LoadFirstScene(Constants.AlternativeLevelPath);
-        UnityHost.Frame();
-    }
-
     static GameObject Put(string name, string tag, Vector3 center, params Type[] components)
     {
         var go = Scenes.Box(name, center, Vector3.one, components);

@@ -145,8 +145,7 @@ public class PuzzleTests : GameTest
     // for each piece.
     void LoadLevelWithArtefacts()
     {
-        LoadLevel(Level.AlternateReality);
-        UnityHost.Build(() =>
+        LoadLevelWith(() =>
         {
             foreach (var (type, x, z) in new[] { (ArtefactType.Head, -3, 2), (ArtefactType.LeftWing, 5, 4), (ArtefactType.RightWing, 5, -4) })
                 Scenes.Box(type.ToString(), new Vector3(x, 0.5f, z), Vector3.one, typeof(Artefact)).GetComponent<Artefact>().type = type;
@@ -158,7 +157,6 @@ public class PuzzleTests : GameTest
                 return icon;
             }).ToArray();
         });
-        UnityHost.Frame();
     }
 
     void AssertIcons(bool headFound)

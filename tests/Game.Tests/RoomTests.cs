@@ -10,14 +10,6 @@ public class RoomTests : GameTest
     const RoomNames Outside = RoomNames.GAS_STATION_OUTSIDE, Prison = RoomNames.HIDDEN_WORLD_PRISON;
     const string DirectLight = "SC_DIRECTIONAL_LIGHT";
 
-    // The alternate level (Outside at x < 0, Prison at x > 0, the player at (-5, 0, 0)) and more.
-    static void LoadLevelWith(Action content)
-    {
-        LoadLevel(Level.AlternateReality);
-        UnityHost.Build(content);
-        UnityHost.Frame();
-    }
-
     static void PutPlayerAt(float x, float z)
     {
         ThePlayer.transform.position = new Vector3(x, 0, z);

@@ -99,7 +99,11 @@ public static class Scenes
         var spawn = Make("SpawnPoint", new Vector3(-5, 3, 0), null, typeof(PlayerInit)).GetComponent<PlayerInit>();
         spawn.playerPrefab = PlayerPrefab();
         spawn.material = PlainMaterial();
-        if (gasStation) Make("PlayerInitFaded", Vector3.zero, null, typeof(PlayerInitFaded));
+        if (gasStation)
+        {
+            Make("PlayerInitFaded", Vector3.zero, null, typeof(PlayerInitFaded));
+            BuildPuzzle();
+        }
 
         var camera = Make("Main Camera", new Vector3(-12, 10, -7), null, typeof(Camera), typeof(AudioListener), typeof(CameraMovement), typeof(ScreenFadeEffect));
         camera.tag = "MainCamera";
@@ -129,6 +133,27 @@ public static class Scenes
         var loader = trigger.GetComponent<LevelLoader>();
         loader.levelToLoad = gasStation ? Level.AlternateReality : Level.GasStation;
         loader.LoadingStates = new FsmState[] { playerState, cameraState };
+    }
+
+    // Three buttons to step on in order, at x = 3, 5, 7 on z = -3, on a turntable that turns once
+    // the puzzle is solved.
+    static void BuildPuzzle()
+    {
+        var checker = Make("Puzzle", Vector3.zero, null, typeof(PuzzleOrderingChecker)).GetComponent<PuzzleOrderingChecker>();
+        checker.target = 3;
+        checker.rightIndicator = Box("RightIndicator", new Vector3(9, 2, -4), Vector3.one, typeof(PuzzleProgressIndicator)).GetComponent<PuzzleProgressIndicator>();
+        checker.wrongIndicator = Box("WrongIndicator", new Vector3(9, 2, -2), Vector3.one, typeof(PuzzleProgressIndicator)).GetComponent<PuzzleProgressIndicator>();
+        for (int order = 1; order <= 3; order++)
+        {
+            var button = Trigger("Button" + order, new Vector3(1 + order * 2, 0.1f, -3), new Vector3(1, 0.2f, 1), typeof(PuzzleOrderingTrigger));
+            button.transform.parent = checker.transform;
+            button.GetComponent<PuzzleOrderingTrigger>().order = order;
+        }
+        var turntable = Box("Turntable", new Vector3(5, -0.05f, -3), new Vector3(6, 0.1f, 2), typeof(GroundRotation)).GetComponent<GroundRotation>();
+        turntable.puzzleController = checker;
+        turntable.rotationTime = 2;
+        turntable.pathBlockerToPrison = new GameObject("PathBlockerToPrison");
+        turntable.pathBlockerAdjacent = new GameObject("PathBlockerAdjacent");
     }
 
     public static GameObject PlayerPrefab()

@@ -5,11 +5,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public struct BoneWeight
-    {
-        public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
-        public float weight0, weight1, weight2, weight3;
-    }
+    // Copied whole by the game, never read.
+    public struct BoneWeight { }
 
     public sealed class Mesh : Object
     {

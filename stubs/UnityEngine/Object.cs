@@ -221,7 +221,6 @@ namespace UnityEngine
             if (waitingFor is WaitForEndOfFrame) return endOfFrame && stamp <= phaseStamp;
             if (endOfFrame || frameYielded >= Time.frameCount) return false;
             if (waitingFor is WaitForSeconds) return Time.time + 1e-5f >= resumeAt;
-            if (waitingFor is Coroutine other) return other.done;
             return true;
         }
 

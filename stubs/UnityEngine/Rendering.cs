@@ -41,15 +41,8 @@ namespace UnityEngine
         public Shader shader;
 
         public Material(Shader shader) { this.shader = shader; name = shader == null ? "" : shader.name; }
-        public Material(Material source)
-        {
-            shader = source.shader; name = source.name; queue = source.queue;
-            properties = new Dictionary<string, object>(source.properties);
-            keywords = new HashSet<string>(source.keywords);
-        }
 
         public int renderQueue { get { return queue < 0 ? 2000 : queue; } set { queue = value; } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public bool HasProperty(string name) { return properties.ContainsKey(name); }
 
         T Get<T>(string name) { return properties.TryGetValue(name, out var v) && v is T t ? t : default(T); }
@@ -186,11 +179,6 @@ namespace UnityEngine
         {
             get { return sharedMaterials.Length > 0 ? sharedMaterials[0] : null; }
             set { if (sharedMaterials.Length == 0) sharedMaterials = new Material[1]; sharedMaterials[0] = value; }
-        }
-        public Material material
-        {
-            get { if (sharedMaterial != null && !sharedMaterial.name.EndsWith(" (Instance)")) sharedMaterial = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" }; return sharedMaterial; }
-            set { sharedMaterial = value; }
         }
     }
     public class MeshRenderer : Renderer { }

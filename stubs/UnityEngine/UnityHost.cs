@@ -306,11 +306,7 @@ namespace UnityEngine
             var call = new object[parameters.Length];
             for (int i = 0; i < call.Length; i++)
                 call[i] = i < args.Length ? Convert(args[i], parameters[i].ParameterType) : parameters[i].ParameterType.IsValueType ? Activator.CreateInstance(parameters[i].ParameterType) : null;
-            try
-            {
-                var result = method.Invoke(target, call);
-                if (result is System.Collections.IEnumerator routine && target) target.StartCoroutine(routine);
-            }
+            try { method.Invoke(target, call); }
             catch (TargetInvocationException e) { LogException(e.InnerException); }
             return true;
         }
@@ -332,7 +328,6 @@ namespace UnityEngine
         internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
         {
             if (original is Mesh mesh) return mesh.Copy();
-            if (original is Material material) return new Material(material);
             var source = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             building++;

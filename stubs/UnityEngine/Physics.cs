@@ -183,7 +183,7 @@ namespace UnityEngine
             if (!enabled || states.Count == 0) return;
             current = Current();
             var next = states.Where(s => GetBool(s.parameter)).OrderByDescending(s => setTrueAt[s.parameter]).FirstOrDefault();
-            if (next != null && next != current && (current.length <= 0 || normalizedTime >= 1)) { current = next; normalizedTime = 0; }
+            if (next != null && next != current && (current.length <= 0 || normalizedTime > 1)) { current = next; normalizedTime = 0; }
             if (current.length > 0) normalizedTime += deltaTime / current.length;
         }
     }

@@ -83,14 +83,14 @@ public class PlayerTests : GameTest
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("Faded"));
 
         ClickAt(target);
-        UnityHost.Run(1);
+        UnityHost.Run(1, 1f / 30);
         Assert.True(animator.GetCurrentAnimatorStateInfo(0).IsName("WakingUp"));
         ClickAt(target);
-        UnityHost.Run(1);
+        UnityHost.Run(1, 1f / 30);
         Near(Spawn, ThePlayer.transform.position);
 
         ClickAt(target);
-        UnityHost.Run(1.5f);
+        UnityHost.Run(1.5f, 1f / 30);
         Near(target, ThePlayer.transform.position);
     }
 

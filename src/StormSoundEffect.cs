@@ -101,7 +101,7 @@ public class StormSoundEffect: MonoBehaviour {
         var previouslyWasPlayingSounds = shouldPlaySounds;
         shouldPlaySounds = RoomNamesMethods.ContainsRoom(roomsToPlayStormSound,newlyEnteredRoom);
         if (!previouslyWasPlayingSounds && shouldPlaySounds) {
-            if (RoomNamesMethods.ContainsRoom(newlyEnteredRoom,roomsToPlayDistantStormSound)) {
+            if (RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,newlyEnteredRoom)) {
                 PlayFadingIn(volumeRain * distantSoundRainPercent,volumeThunder * distantSoundThunderPercent);
             }
             else {
@@ -109,7 +109,7 @@ public class StormSoundEffect: MonoBehaviour {
             }
         }
         else if (previouslyWasPlayingSounds && !shouldPlaySounds) {
-            if (RoomNamesMethods.ContainsRoom(previousRoom,roomsToPlayDistantStormSound)) {
+            if (RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,previousRoom)) {
                 PlayFadingOut(volumeRain * distantSoundRainPercent,volumeThunder * distantSoundThunderPercent);
             }
             else {
@@ -117,7 +117,7 @@ public class StormSoundEffect: MonoBehaviour {
             }
         }
         else if (previouslyWasPlayingSounds && shouldPlaySounds) {
-            if (RoomNamesMethods.ContainsRoom(previousRoom,roomsToPlayDistantStormSound)) {
+            if (RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,previousRoom)) {
                 TransitionVolume(volumeRain * distantSoundRainPercent,volumeThunder * distantSoundThunderPercent,volumeRain,volumeThunder);
             }
             else {

@@ -103,8 +103,11 @@ public class RoomTests : GameTest
         Assert.Empty(UnityHost.Errors);
     }
 
-    [Fact]
-    public void J8_StormSoundFollowsTheRooms()
+    // The porch is the one distant room of the level; another distant room elsewhere changes nothing.
+    [Theory]
+    [InlineData(RoomNames.GAS_STATION_WC)]
+    [InlineData(RoomNames.GAS_STATION_WC | RoomNames.GAS_STATION_KITCHEN)]
+    public void J8_StormSoundFollowsTheRooms(RoomNames distantRooms)
     {
         StormSoundEffect storm = null;
         LoadLevelWith(() =>
@@ -114,8 +117,8 @@ public class RoomTests : GameTest
             storm = Scenes.Make("Storm", Vector3.zero, null, typeof(StormSoundEffect)).GetComponent<StormSoundEffect>();
             storm.rainSound = Child("Rain", storm, typeof(AudioSource)).GetComponent<AudioSource>();
             storm.thunderSound = Child("Thunder", storm, typeof(AudioSource)).GetComponent<AudioSource>();
-            storm.roomsToPlayStormSound = Prison | RoomNames.GAS_STATION_WC;
-            storm.roomsToPlayDistantStormSound = RoomNames.GAS_STATION_WC;
+            storm.roomsToPlayStormSound = Prison | distantRooms;
+            storm.roomsToPlayDistantStormSound = distantRooms;
             storm.volumeRain = 0.8f;
             storm.volumeThunder = 0.6f;
         });
@@ -136,9 +139,14 @@ public class RoomTests : GameTest
         UnityHost.Run(1.1f);
         Assert.Equal(0.8, rain.volume, 4);
         Assert.Equal(0.6, thunder.volume, 4);
+        PutPlayerAt(0, 9);
+        UnityHost.Run(1.1f);
+        Assert.Equal(0.4, rain.volume, 4);
 
         PutPlayerAt(-5, 0);
-        UnityHost.Run(1.1f);
+        UnityHost.Run(0.5f);
+        Assert.InRange(rain.volume, 0.1f, 0.3f);
+        UnityHost.Run(0.6f);
         Assert.False(rain.isPlaying);
         Assert.Equal(0, rain.volume);
         Assert.Equal(0, thunder.volume);

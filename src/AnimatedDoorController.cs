@@ -1,7 +1,8 @@
 /*
  * Swings a door open when the player heads through it and shut again after timeOpen seconds. A
  * vertical door turns 90 degrees about its up axis, a horizontal one about its own x axis. A new
- * request while the door is open or opening keeps it open for timeOpen again.
+ * request while the door is open or opening keeps it open for timeOpen again; one while it swings
+ * shut swings it back open from where it is.
  */
 using System.Collections;
 using UnityEngine;
@@ -18,17 +19,22 @@ public class AnimatedDoorController : MonoBehaviour {
     private bool isOpen;
     private bool isClosing;
     private float openingEndTime;
+    private Quaternion openRotation;
     private IEnumerator closingCoroutine;
 
     public void RegisterOpeningOfDoor() {
-        // A door already swinging shut finishes closing; a later request opens it again.
+        // A door swinging shut stops and swings back open over the part of openingTime its angle takes.
         if (isClosing) {
-            return;
+            isClosing = false;
+            iTween.Stop(gameObject);
+            float angleToOpen = Quaternion.Angle(transform.rotation, openRotation);
+            openingEndTime = Time.time + openingTime * angleToOpen / OPENING_ANGLE;
+            RotateDoor(angleToOpen, openingEndTime - Time.time, null);
         }
         if (!isOpen) {
             isOpen = true;
             openingEndTime = Time.time + openingTime;
-            RotateDoor(OPENING_ANGLE, null);
+            RotateDoor(OPENING_ANGLE, openingTime, null);
         }
         if (closingCoroutine != null) {
             StopCoroutine(closingCoroutine);
@@ -43,7 +49,8 @@ public class AnimatedDoorController : MonoBehaviour {
         yield return new WaitForSeconds(remainingOpeningTime + timeOpen);
         closingCoroutine = null;
         isClosing = true;
-        RotateDoor(-OPENING_ANGLE, "OnDoorClosed");
+        openRotation = transform.rotation;
+        RotateDoor(-OPENING_ANGLE, openingTime, "OnDoorClosed");
     }
 
     private void OnDoorClosed() {
@@ -51,9 +58,9 @@ public class AnimatedDoorController : MonoBehaviour {
         isOpen = false;
     }
 
-    private void RotateDoor(float angle, string onComplete) {
+    private void RotateDoor(float angle, float time, string onComplete) {
         Vector3 axis = orientation == AnimatedDoorOrientation.Vertical ? Vector3.up : Vector3.right;
-        Hashtable rotation = iTween.Hash("amount", axis * angle, "time", openingTime, "easetype", iTween.EaseType.linear);
+        Hashtable rotation = iTween.Hash("amount", axis * angle, "time", time, "easetype", iTween.EaseType.linear);
         if (onComplete != null) {
             rotation.Add("oncomplete", onComplete);
         }

@@ -190,6 +190,18 @@ public class PlayerTests : GameTest
         Assert.Equal(90, door.eulerAngles.y, 1);
         UnityHost.Run(3);
         Near(new Vector3(1.9f, 0, 0.2f), player.position);
+
+        // Clicked again while it swings shut, it swings back open and stays open for timeOpen.
+        ClickAt(new Vector3(0, 1.25f, 0));
+        UnityHost.Run(2.75f);
+        Assert.InRange(door.eulerAngles.y, 30, 60);
+        ClickAt(new Vector3(0, 1.25f, 0));
+        UnityHost.Run(0.3f);
+        Assert.Equal(90, door.eulerAngles.y, 1);
+        UnityHost.Run(1.9f);
+        Assert.Equal(90, door.eulerAngles.y, 1);
+        UnityHost.Run(0.6f);
+        Assert.True(Quaternion.Angle(Quaternion.identity, door.rotation) < 0.1f);
     }
 
     [Fact]

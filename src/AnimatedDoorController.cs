@@ -28,8 +28,9 @@ public class AnimatedDoorController : MonoBehaviour {
             isClosing = false;
             iTween.Stop(gameObject);
             float angleToOpen = Quaternion.Angle(transform.rotation, openRotation);
-            openingEndTime = Time.time + openingTime * angleToOpen / OPENING_ANGLE;
-            RotateDoor(angleToOpen, openingEndTime - Time.time, null);
+            float reopeningTime = openingTime * angleToOpen / OPENING_ANGLE;
+            openingEndTime = Time.time + reopeningTime;
+            RotateDoor(angleToOpen, reopeningTime, null);
         }
         if (!isOpen) {
             isOpen = true;

@@ -116,7 +116,8 @@ public class StormSoundEffect: MonoBehaviour {
                 PlayFadingOut(volumeRain,volumeThunder);
             }
         }
-        else if (previouslyWasPlayingSounds && shouldPlaySounds) {
+        else if (previouslyWasPlayingSounds && shouldPlaySounds &&
+                 RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,previousRoom) != RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,newlyEnteredRoom)) {
             if (RoomNamesMethods.ContainsRoom(roomsToPlayDistantStormSound,previousRoom)) {
                 TransitionVolume(volumeRain * distantSoundRainPercent,volumeThunder * distantSoundThunderPercent,volumeRain,volumeThunder);
             }

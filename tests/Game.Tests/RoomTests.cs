@@ -113,11 +113,12 @@ public class RoomTests : GameTest
         LoadLevelWith(() =>
         {
             Scenes.Trigger("Porch", new Vector3(0, 1.5f, 9), new Vector3(4, 3, 4), typeof(EnteringRoomTrigger)).GetComponent<EnteringRoomTrigger>().roomName = RoomNames.GAS_STATION_WC;
+            Scenes.Trigger("Yard", new Vector3(0, 1.5f, -9), new Vector3(4, 3, 4), typeof(EnteringRoomTrigger)).GetComponent<EnteringRoomTrigger>().roomName = RoomNames.GAS_STATION_HALLWAY;
             Lightning(1);
             storm = Scenes.Make("Storm", Vector3.zero, null, typeof(StormSoundEffect)).GetComponent<StormSoundEffect>();
             storm.rainSound = Child("Rain", storm, typeof(AudioSource)).GetComponent<AudioSource>();
             storm.thunderSound = Child("Thunder", storm, typeof(AudioSource)).GetComponent<AudioSource>();
-            storm.roomsToPlayStormSound = Prison | distantRooms;
+            storm.roomsToPlayStormSound = Prison | RoomNames.GAS_STATION_HALLWAY | distantRooms;
             storm.roomsToPlayDistantStormSound = distantRooms;
             storm.volumeRain = 0.8f;
             storm.volumeThunder = 0.6f;
@@ -139,6 +140,10 @@ public class RoomTests : GameTest
         UnityHost.Run(1.1f);
         Assert.Equal(0.8, rain.volume, 4);
         Assert.Equal(0.6, thunder.volume, 4);
+        // From one full-storm room to another the volume stays.
+        PutPlayerAt(0, -9);
+        UnityHost.Run(1.1f);
+        Assert.Equal(0.8, rain.volume, 4);
         PutPlayerAt(0, 9);
         UnityHost.Run(1.1f);
         Assert.Equal(0.4, rain.volume, 4);

@@ -1,6 +1,6 @@
 /*
  * Colours a totem-piece icon light if progress records its piece type as found, and dark
- * otherwise. While the piece is not found, it listens for the matching artefact in the scene being
+ * otherwise. While the piece is not found, it listens for the matching artefact in the scene, if there is one, being
  * picked and switches to the found colour at the first pick.
  */
 using UnityEngine;
@@ -51,7 +51,9 @@ public class ArtefactImage : MonoBehaviour {
 	            artefact = artifactObject;
 	        }
 	    }
-	    artefact.OnArtefactPicked += OnArtefactsPickedHandler;
+	    if (artefact != null) {
+	        artefact.OnArtefactPicked += OnArtefactsPickedHandler;
+	    }
 	}
 
 	private void OnArtefactsPickedHandler() {

@@ -141,13 +141,13 @@ public class PuzzleTests : GameTest
             string.Join(" ", new[] { 2, 1, 1, 2, 2, 1, 3, 2, 3, 1, 4 }.Select(Press)));
     }
 
-    // The alternate level with the head artefact at (-3, 0.5, 2) and the artefact panel with an icon
-    // for each piece.
-    void LoadLevelWithArtefacts()
+    // The alternate level with the head artefact at (-3, 0.5, 2), the first `pieces` artefacts of
+    // head, left wing and right wing, and the artefact panel with an icon for each piece.
+    void LoadLevelWithArtefacts(int pieces = 3)
     {
         LoadLevelWith(() =>
         {
-            foreach (var (type, x, z) in new[] { (ArtefactType.Head, -3, 2), (ArtefactType.LeftWing, 5, 4), (ArtefactType.RightWing, 5, -4) })
+            foreach (var (type, x, z) in new[] { (ArtefactType.Head, -3, 2), (ArtefactType.LeftWing, 5, 4), (ArtefactType.RightWing, 5, -4) }.Take(pieces))
                 Scenes.Box(type.ToString(), new Vector3(x, 0.5f, z), Vector3.one, typeof(Artefact)).GetComponent<Artefact>().type = type;
             panel = Scenes.Make("ArtefactPanel", Vector3.zero, null, typeof(RectTransform), typeof(ArtefactProgressUI)).GetComponent<ArtefactProgressUI>();
             icons = new[] { ArtefactType.LeftWing, ArtefactType.Head, ArtefactType.RightWing }.Select(type =>
@@ -197,7 +197,8 @@ public class PuzzleTests : GameTest
     public void J11_FoundArtefactStartsFound()
     {
         Progress.isTotemHeadFound = true;
-        LoadLevelWithArtefacts();
+        // The right wing, not found yet, lies in another level.
+        LoadLevelWithArtefacts(2);
         Assert.DoesNotContain(Object.FindObjectsOfType<Artefact>(), a => a.type == ArtefactType.Head);
         ClickAt(new Vector3(-3, 0, 2));
         UnityHost.Frame();

@@ -1,7 +1,7 @@
 /*
  * Colours a totem-piece icon light if progress records its piece type as found, and dark
- * otherwise. While the piece is not found, it listens for the matching artefact in the scene, if there is one, being
- * picked and switches to the found colour at the first pick.
+ * otherwise. While the piece is not found, it listens for the matching artefact in the scene, if
+ * there is one, being picked and switches to the found colour at the first pick.
  */
 using UnityEngine;
 using UnityEngine.UI;

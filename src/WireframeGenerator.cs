@@ -73,7 +73,9 @@ public class WireframeGenerator
 					val2 = mass0.z + mass1.z + mass2.z;
 				}
 
-				if (val0 != 1 || val1 != 1 || val2 != 1)
+				// A triangle that repeats a corner can never take the whole mass, so it stays good.
+				if ((val0 != 1 || val1 != 1 || val2 != 1) &&
+				    indices[j] != indices[j+1] && indices[j+1] != indices[j+2] && indices[j+2] != indices[j])
 				{
 					bad.Add (indices[j]);
 					bad.Add (indices[j+1]);
@@ -840,7 +842,8 @@ public class WireframeGenerator
 				if (_wireInside == WIRE_INSIDE.Color)
 				{
 					colorsList.Add (vColors[j%3]);
-					tangentsList.Add (origTangents[id]);
+					if (origTangents.Length > 0)
+						tangentsList.Add (origTangents[id]);
 				}
 				else
 				{
@@ -894,6 +897,7 @@ public class WireframeGenerator
 			Mesh good = BuildMesh (ref tempMesh, ref goodTriangles, false, _wireInside);
 			Mesh bad = BuildMesh (ref tempMesh, ref badTriangles, true, _wireInside);
 			goodMeshes.Add (good);
+			UnityEngine.Object.DestroyImmediate (tempMesh);
 			tempMesh = bad;
 		}
 
@@ -904,7 +908,10 @@ public class WireframeGenerator
 		for (int i = 1; i < goodMeshes.Count; i++)
 		{
 			Mesh mesh2 = goodMeshes[i];
-			result = MergeMeshes (ref result, ref mesh2, _origMesh.name);
+			Mesh merged = MergeMeshes (ref result, ref mesh2, _origMesh.name);
+			UnityEngine.Object.DestroyImmediate (result);
+			UnityEngine.Object.DestroyImmediate (mesh2);
+			result = merged;
 			if (result == null)
 				return null;
 		}
@@ -967,14 +974,15 @@ public class WireframeGenerator
 					uv2sList.Add (origUV2s[id]);
 				}
 				
-				Vector4 tans = origTangents[id];
+				Vector4 tans = origTangents.Length > 0 ? origTangents[id] : Vector4.zero;
 				if (bones)
 				{
 					boneWeightsList.Add (origBoneWeights[id]);
 					tans.w *= -1.0f;
 				}
 				
-				tangentsList.Add (tans);
+				if (origTangents.Length > 0)
+					tangentsList.Add (tans);
 				colorsList.Add (vColors[j%3]);
 				
 				triangles[j] = vertIndex++;

@@ -104,6 +104,10 @@ public class EffectTests : GameTest
         var inside = WIRE_INSIDE.Tangent;
         Assert.True(WireframeGenerator.IsMeshWireframed(wire, ref inside));
         Assert.Equal(WIRE_INSIDE.Color, inside);
+
+        // A triangle that repeats a corner can't take the whole mass; it is kept as it is.
+        mesh.triangles = mesh.triangles.Concat(new[] { 1, 1, 2 }).ToArray();
+        Assert.Equal(12, WireframeGenerator.Generate(ref mesh, WIRE_INSIDE.Color).triangles.Length);
     }
 
     [Fact]

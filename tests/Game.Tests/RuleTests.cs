@@ -111,6 +111,8 @@ public class RuleTests : GameTest
     {
         // The simple colouring can't handle the fan, so the original mode gets the quad.
         Mesh mesh = EffectTests.Fan(mode != GENERATE.Original);
+        // Masses in colours and the full mode take a mesh without tangents, as many are.
+        if (inside == WIRE_INSIDE.Color || mode == GENERATE.Full) mesh.tangents = new Vector4[0];
         Mesh wire = WireframeGenerator.Generate(ref mesh, mode, inside);
         EffectTests.AssertWireframe(mesh, wire, inside == WIRE_INSIDE.Color || mode == GENERATE.Full);
         var found = WIRE_INSIDE.Color;

@@ -33,6 +33,10 @@ public class ScreenFadeEffect : MonoBehaviour
 		if(shouldFadeInAtBegining)
 			StartScene (beginingFadeTime);
 	}
+
+	void OnDestroy(){
+		DestroyImmediate (material);
+	}
 	
 	void SetMaterialProperties() {
 		material.SetColor ("_FadeColor", fadeColor);

@@ -19,6 +19,9 @@ public class ToggleDirectLight: MonoBehaviour {
     }
 
     void OnDestroy() {
+        if (roomManager != null) {
+            roomManager.OnChangeRoom -= RoomChangeHandler;
+        }
         ToggleDirectLightKeyword(isDirectionalLightEnabledByDefault); // Restore the default value when exiting play mode
     }
 

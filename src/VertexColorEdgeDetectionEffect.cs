@@ -39,6 +39,11 @@ public class VertexColorEdgeDetectionEffect : MonoBehaviour {
 		InitRenderTexture();
 	}
 	
+	void OnDestroy() {
+		Destroy(vertexColorsTexture);
+		Destroy(edgeDetectionMaterial);
+	}
+	
 	private void InitVertexColorCamera() {
 		if (VertexColorCamera != null) {
 			return;
@@ -78,6 +83,7 @@ public class VertexColorEdgeDetectionEffect : MonoBehaviour {
 		if (vertexColorsTexture != null) {
 			VertexColorCamera.targetTexture = null;
 			vertexColorsTexture.Release();
+			Destroy(vertexColorsTexture);
 		}
 		
 		this.lastScreenWidth = myCamera.pixelWidth;

@@ -36,6 +36,10 @@ public class VignetteEffect : MonoBehaviour
 		material.hideFlags = HideFlags.HideAndDontSave;
 		SetMaterialProperties ();
 	}
+
+	void OnDestroy(){
+		DestroyImmediate (material);
+	}
 	
 	void SetMaterialProperties() {
 	

@@ -14,11 +14,13 @@ public class WireFollowerDiameterChanger : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
-        wireManager.diameter = newDiameter;
+        if (other.CompareTag("Player"))
+            wireManager.diameter = newDiameter;
     }
 
     void OnTriggerExit(Collider other)
     {
-        wireManager.diameter = originalDiameter;
+        if (other.CompareTag("Player"))
+            wireManager.diameter = originalDiameter;
     }
 }

@@ -385,7 +385,8 @@ namespace SixColorLighting
         }
 
         /// <summary>
-        /// Runs every frame, in the editor too, and does nothing in static mode.
+        /// Runs every frame, in the editor too, and does nothing in static mode or before Setup has
+        /// found a material.
         /// </summary>
         void Update()
         {
@@ -394,7 +395,7 @@ namespace SixColorLighting
 
         public void UpdateLighting()
         {
-			if (isStaticLighting)
+			if (isStaticLighting || propertyEditor == null)
                 return;
 
             UpdateLightingProperties();

@@ -32,7 +32,8 @@ namespace SixColorLighting
 
         void Update()
         {
-            SetSkySunDirection();
+            if (sky != null)
+                SetSkySunDirection();
         }
     }
 }

@@ -22,7 +22,7 @@ public class Artefact : MonoBehaviour {
     }
 
     void OnTriggerEnter(Collider other) {
-        if (!other.CompareTag("Player")) {
+        if (!other.CompareTag(Constants.PlayerTag)) {
             return;
         }
         RecordAsFound();

@@ -20,8 +20,8 @@ public class BuildingRoofHandler : MonoBehaviour {
 	private RoomManager roomManager;
 
 	void Start () {
-		IGNORE_RAYCAST_LAYER = LayerMask.NameToLayer("Ignore Raycast");
-		OVERLAY_LAYER        = LayerMask.NameToLayer("OverlayRoof");
+		IGNORE_RAYCAST_LAYER = LayerMask.NameToLayer(Constants.IgnoreRaycastLayerName);
+		OVERLAY_LAYER        = LayerMask.NameToLayer(Constants.OverlayLayerName);
 
 		roomManager = FindObjectOfType<RoomManager>();
 		roomManager.OnChangeRoom += RoomChangeHandler;

@@ -15,7 +15,7 @@ public class EnteringRoomTrigger : MonoBehaviour {
 			return;
 		}
 		
-		bool otherIsPlayer = other.gameObject.CompareTag("Player");
+		bool otherIsPlayer = other.gameObject.CompareTag(Constants.PlayerTag);
 		if (otherIsPlayer) {
 			roomManager.PlayerEnterRoom(roomName);
 		}

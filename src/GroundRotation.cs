@@ -64,7 +64,7 @@ public class GroundRotation : MonoBehaviour {
 	}
 
 	private void ObtainPlayer (){
-		var playerReference = GameObject.FindGameObjectWithTag("Player");
+		var playerReference = GameObject.FindGameObjectWithTag(Constants.PlayerTag);
 		if(playerReference == null){
 			Debug.LogError("Could not found a player object with tag 'Player'");
 			return;

@@ -62,7 +62,7 @@ public class LevelSetup: SceneSingletonMonoBehaviour<LevelSetup> {
 
     void SetCurrentLevelInSettings() {
         var currentScene = SceneManager.GetActiveScene().name;
-        if ("StaticAssets/Scenes/GastStation2/GasStationLevel".Contains(currentScene)) {
+        if (Constants.GasStationLevelPath.Contains(currentScene)) {
             SingletonMonoBehaviour<GameProgressManager>.Instance.progress.currentLevel = Level.GasStation;
         }
         else {

@@ -22,7 +22,7 @@ public class LightArea : MonoBehaviour
     {
         BoxCollider triggerCollider = GetComponent<BoxCollider>();
         triggerCollider.isTrigger = true;
-        gameObject.layer = LayerMask.NameToLayer("Ignore Raycast");
+        gameObject.layer = LayerMask.NameToLayer(Constants.IgnoreRaycastLayerName);
         if (target == null)
         {
             target = FindObjectOfType<Player>().gameObject.GetComponent<SixColorLighting.SixColorLighting>();

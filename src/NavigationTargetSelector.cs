@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class NavigationTargetSelector
 {
-	private static int layersToFilter = ((1<<LayerMask.NameToLayer("CurrentRoom")) | (1<<LayerMask.NameToLayer("DestinationMatcher")));
+	private static int layersToFilter = ((1<<LayerMask.NameToLayer(Constants.CurrentRoomLayerName)) | (1<<LayerMask.NameToLayer(Constants.ObjectMatcherLayerName)));
 
 	private NavigationTarget navigationTarget;
 	private bool foundHit;
@@ -51,14 +51,14 @@ public class NavigationTargetSelector
 		var fadeComponent = hitObject.GetComponent<FadeComponent>();
 		var hitRoomObject = hitObject.GetComponent<RoomObject>();
 
-		bool hitIsDoor = hitObject.CompareTag("Door");
+		bool hitIsDoor = hitObject.CompareTag(Constants.OpenableDoorsTagName);
 		bool hitHasFadeComponent = fadeComponent != null;
 
 		bool hitIsFadingOut = hitHasFadeComponent && fadeComponent.FadeState == FadeState.fadingOut;
 		bool hitObjectHasRoom = hitRoomObject != null && RoomNamesMethods.ContainsRoom(hitRoomObject.room, roomManager.currentRoomName);
 		bool hitIsFadingOutWhileInSelectedRoom = hitIsFadingOut && hitObjectHasRoom;
 
-		if(hitObject.CompareTag("Player")){
+		if(hitObject.CompareTag(Constants.PlayerTag)){
 			return;
 		}
 		if(hitIsDoor){
@@ -86,8 +86,8 @@ public class NavigationTargetSelector
 		if(hit.distance < navigationTarget.distance){
 			navigationTarget.UpdateTarget(hit);
 
-			bool isWall = hitObject.CompareTag ("Wall");
-			bool isSelectableObject = hitObject.CompareTag("SelectableObject");
+			bool isWall = hitObject.CompareTag (Constants.WallTagName);
+			bool isSelectableObject = hitObject.CompareTag(Constants.SelectableObjectTag);
 			if(isWall){
 				navigationTarget.type = NavigationTargetType.Wall;
 			}

@@ -26,7 +26,7 @@ public class RainFollower : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         roomManager = FindObjectOfType<RoomManager>();
-        GameObject playerObj = GameObject.FindGameObjectWithTag("Player");
+        GameObject playerObj = GameObject.FindGameObjectWithTag(Constants.PlayerTag);
 
         player = playerObj.transform;
         rain1Transform = rain1.transform;

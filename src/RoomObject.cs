@@ -19,7 +19,7 @@ public class RoomObject: MonoBehaviour {
     }
 
     public void EnableRoomObject() {
-        gameObject.layer = LayerMask.NameToLayer("CurrentRoom");
+        gameObject.layer = LayerMask.NameToLayer(Constants.CurrentRoomLayerName);
         if (rendererComponent != null) {
             rendererComponent.enabled = true;
         }

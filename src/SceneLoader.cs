@@ -27,7 +27,7 @@ public abstract class SceneLoader: SceneSingletonMonoBehaviour<SceneLoader> {
     }
 
     string GetLevelPath() {
-        return levelToLoad == Level.GasStation ? @"StaticAssets/Scenes/GastStation2/GasStationLevel" : @"StaticAssets/Scenes/Level2/AlternateRealityLevel";
+        return levelToLoad == Level.GasStation ? Constants.GasStationLevelPath : Constants.AlternativeLevelPath;
     }
 
     protected abstract bool ShouldWaitForSetup();

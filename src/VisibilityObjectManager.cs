@@ -17,7 +17,7 @@ public class VisibilityObjectManager : MonoBehaviour
 
     void Awake()
     {
-        LAYER_MASK_TO_FIND_FADING_OBJECTS = (1 << LayerMask.NameToLayer("ObjectsToHide")) | (1 << LayerMask.NameToLayer("CurrentRoom")) | (1 << LayerMask.NameToLayer("OverlayRoof"));
+        LAYER_MASK_TO_FIND_FADING_OBJECTS = (1 << LayerMask.NameToLayer(Constants.ObjectsToHideLayerName)) | (1 << LayerMask.NameToLayer(Constants.CurrentRoomLayerName)) | (1 << LayerMask.NameToLayer(Constants.OverlayLayerName));
     }
 
     void Start()

@@ -25,7 +25,7 @@ public class WallFade : MonoBehaviour
 
     void Awake()
     {
-        gameObject.tag = "Wall";
+        gameObject.tag = Constants.WallTagName;
         cameraMovement = Camera.main.GetComponent<CameraMovement>();
         if (cameraMovement == null) {
             Debug.LogError("WallFade cannot found CameraMovement component attached to the main camera.");

@@ -14,13 +14,13 @@ public class WireFollowerDiameterChanger : MonoBehaviour {
 
     void OnTriggerEnter(Collider other)
     {
-        if (other.CompareTag("Player"))
+        if (other.CompareTag(Constants.PlayerTag))
             wireManager.diameter = newDiameter;
     }
 
     void OnTriggerExit(Collider other)
     {
-        if (other.CompareTag("Player"))
+        if (other.CompareTag(Constants.PlayerTag))
             wireManager.diameter = originalDiameter;
     }
 }

@@ -55,8 +55,8 @@ public class BuildingRoofHandler : MonoBehaviour {
 	}
 	
 	private void RoomChangeHandler (RoomNames currentRoom){
-		bool thisObjectShouldBeInvisible = RoomNamesMethods.ContainsRoom(roomsToShow, currentRoom);
-		if(thisObjectShouldBeInvisible){
+		bool thisObjectShouldBeVisible = RoomNamesMethods.ContainsRoom(roomsToShow, currentRoom);
+		if(thisObjectShouldBeVisible){
 			Show();
 		}
 		else{

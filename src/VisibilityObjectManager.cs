@@ -79,9 +79,9 @@ public class VisibilityObjectManager : MonoBehaviour
 
     private void CheckVisibility(Vector3 position)
     {
-        Vector3 feetScreenPosition = Camera.main.WorldToScreenPoint(position);
+        Vector3 screenPosition = Camera.main.WorldToScreenPoint(position);
 
-        Ray fromCameraToPlayer = Camera.main.ScreenPointToRay(feetScreenPosition);
+        Ray fromCameraToPlayer = Camera.main.ScreenPointToRay(screenPosition);
         Debug.DrawRay(fromCameraToPlayer.origin, fromCameraToPlayer.direction * 100f);
 
         float distance = Vector3.Distance(Camera.main.transform.position, position);

@@ -93,8 +93,8 @@ namespace SixColorLighting
         void OnDrawGizmos()
         {
             Gizmos.color = Color.yellow;
-            float lightCubeSize = 0.25f;
-            Gizmos.DrawSphere(transform.position, lightCubeSize);
+            float lightSphereRadius = 0.25f;
+            Gizmos.DrawSphere(transform.position, lightSphereRadius);
         }
     }
 }

@@ -5,8 +5,6 @@ using UnityEngine;
 
 public class ExitButtonController : MonoBehaviour {
 
-    public ExitButtonController() {}
-
     public void ExitApplication() {
         Application.Quit();
     }

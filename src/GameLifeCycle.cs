@@ -5,8 +5,6 @@ using UnityEngine;
 
 public class GameLifeCycle : MonoBehaviour {
 
-    public GameLifeCycle() { }
-
     public void Quit() {
         Debug.Log("Button pressed");
         Application.Quit();

@@ -8,8 +8,6 @@ using UnityEngine.UI;
 [RequireComponent(typeof(Slider))]
 public class SoundVolumeSpinerController : MonoBehaviour {
 	
-    public SoundVolumeSpinerController() {}
-
     private void Start() {
 	    var spiner = GetComponent<Slider>();
 	    spiner.value = SingletonMonoBehaviour<GameProgressManager>.Instance.progress.volume;

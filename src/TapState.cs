@@ -14,9 +14,6 @@ public class TapState : TutorialState {
 
     private PlayerNavigation playerNavigation;
 	
-    public TapState() {
-	}
-
     public override void EnterState() {
         this.gameObject.SetActive(true);
         PlayBlinkingAnimation();

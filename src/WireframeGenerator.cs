@@ -527,7 +527,6 @@ public class WireframeGenerator
 			int[] tri = ret.triangles;
 			if (_wireInside == WIRE_INSIDE.Color)
 			{
-				newColors = new List<Color> ();
 				newColors = new List<Color> (GenerateVertexMass (ret.vertexCount, ref tri));
 			}
 			else
